@@ -567,7 +567,7 @@ public partial class Customer : System.Web.UI.Page
 
         Session["cusid"] = Request.QueryString["id"];
 
-        Server.Transfer("order.aspx");
+        Server.Transfer("Order.aspx");
         
        
     }
@@ -641,7 +641,7 @@ public partial class Customer : System.Web.UI.Page
              Button1.Visible = true;
              Button3.Visible = true;
              Button4.Visible = true;
-             Response.Redirect("customer.aspx?id=" + id, true); 
+             Response.Redirect("Customer.aspx?id=" + id, true); 
          }
      }
 

@@ -110,7 +110,7 @@ public partial class reservation : System.Web.UI.Page
     }
     protected void orderbtn_Click(object sender, EventArgs e)
     {
-        Server.Transfer("order.aspx");
+        Server.Transfer("Order.aspx");
     }
     protected int smoke_checked()
     {
