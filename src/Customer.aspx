@@ -40,7 +40,7 @@
   <label>Minimum order <asp:Label ID="dmin" runat="server" /></label>
   <label>Delivery charge <asp:Label ID="dcharge" runat="server" /></label>
   <label>Delivery time <asp:Label ID="dtime" runat="server" /></label>
-  <asp:Button ID="submit" runat="server" Text="Save new customer" OnClick="submit_Click" />
+  <asp:Button ID="submitbtn" runat="server" Text="Save new customer" OnClick="submit_Click" />
   <asp:Button ID="ok" runat="server" Text="Update" OnClick="ok_Click" />
   <label>Complaint note <textarea id="Textarea1" runat="server"></textarea></label>
   <asp:Button ID="send" runat="server" Text="Send" OnClick="send_Click" />

@@ -45,7 +45,7 @@
 <label>Description <textarea id="desc" runat="server"></textarea></label>
 <label>Takeaway <asp:CheckBox ID="takeaway" runat="server" /></label>
 <input type="hidden" id="recep" runat="server" />
-<asp:Button ID="submit" runat="server" Text="Submit order" OnClick="submit_Click" />
+<asp:LinkButton ID="submit" runat="server" Text="Submit order" OnClick="submit_Click" />
 <label>Order number <asp:Label ID="orderno" runat="server" /></label>
 <label>Gross amount <asp:Label ID="grossamt" runat="server" /></label>
 </form>

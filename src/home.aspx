@@ -8,7 +8,7 @@
 <asp:Timer ID="Timer1" runat="server" Interval="5000" OnTick="Timer1_Tick" />
 <label>Shop <asp:DropDownList ID="location" runat="server" /></label>
 <label>Caller's number <input type="text" id="customer" runat="server" /></label>
-<asp:Button ID="submit" runat="server" Text="Submit" OnClick="submit_Click" />
+<asp:Button ID="submitbtn" runat="server" Text="Submit" OnClick="submit_Click" />
 </form>
 </body>
 </html>

@@ -46,7 +46,7 @@ def customer(phone, shop=PIZZA, agent="agent1"):
     """Signs in, takes a call on home and picks the first customer listed for it."""
     b = Browser()
     b.sign_in(agent, agent + "pass")
-    b.post("submit", location=shop, customer=phone)
+    b.post("submitbtn", location=shop, customer=phone)
     b.post("pick")
     return b
 
@@ -74,7 +74,7 @@ class Home(unittest.TestCase):
     def test_shop_and_number_open_the_customer_page(self):
         b = Browser()
         b.sign_in()
-        b.post("submit", location=BURGER, customer="03211112222")
+        b.post("submitbtn", location=BURGER, customer="03211112222")
         self.assertEqual(text(b.page, "order_org"), "Burger House")
         self.assertIn("Sara", b.page)
 
@@ -98,7 +98,7 @@ class CustomerPage(unittest.TestCase):
         self.assertIn('value="Ali"', b.page)
         b = Browser()
         b.sign_in()
-        b.post("submit", location=BURGER, customer="03001234567")  # Ali is a Pizza Corner customer
+        b.post("submitbtn", location=BURGER, customer="03001234567")  # Ali is a Pizza Corner customer
         self.assertIn("No record found", b.page)
         for button in ("Button1", "Button3", "Button4", "Button5"):
             self.assertNotIn('id="%s"' % button, b.page)
@@ -127,11 +127,11 @@ class CustomerPage(unittest.TestCase):
     def test_new_customer_is_stored_for_the_shop_and_listed(self):
         b = Browser()
         b.sign_in()
-        b.post("submit", location=PIZZA, customer="03440000002")
+        b.post("submitbtn", location=PIZZA, customer="03440000002")
         b.post(target="DropDownList1", DropDownList1="1")
         b.post(target="DropDownList2", DropDownList2="2")
         self.assertEqual(b.options("DropDownList4"), ["1"])
-        b.post("submit", firstname="Nadia", lastname="Raza", address="7 Park Road")
+        b.post("submitbtn", firstname="Nadia", lastname="Raza", address="7 Park Road")
         self.assertEqual(query("select firstname, city, area, brancharea, branch, ref from Customer"
                                " where phone='03440000002'"), [("Nadia", 1, 2, 2, 1, PIZZA)])
         self.assertIn("Nadia", b.page)
@@ -185,12 +185,12 @@ class OrderPage(unittest.TestCase):
         cid = add_customer("03660000004")
         b = self.order_page("03660000004")
         self.add_item(b, "2", "4", "3", "1")
-        b.post("submit")
+        b.post(target="submit")
         self.assertIn("Order must exceed min Order limit!", b.page)
         self.assertEqual(query("select count(*) from [Order] where ordername=?", cid), [(0,)])
         last = query("select last_oid from tbl_branch where branch_id=1")[0][0]
         self.add_item(b, "2", "4", "4", "1")
-        b.post("submit", desc="Extra napkins")
+        b.post(target="submit", desc="Extra napkins")
         oid = last + 1
         self.assertEqual(text(b.page, "orderno"), str(oid))
         self.assertEqual(text(b.page, "grossamt"), "1100")
@@ -206,7 +206,7 @@ class OrderPage(unittest.TestCase):
     def test_takeaway_is_the_total_alone(self):
         b = self.order_page("03211112222", BURGER)
         self.add_item(b, "4", "8", "6", "2")
-        b.post("submit", takeaway="on")
+        b.post(target="submit", takeaway="on")
         oid = text(b.page, "orderno")
         self.assertEqual(text(b.page, "grossamt"), "900")
         self.assertEqual(query("select pickup from [Order] where oid=? and orderbranch=2", oid), [(1,)])
@@ -214,7 +214,7 @@ class OrderPage(unittest.TestCase):
     def test_receipt_only_for_the_branch_with_its_printer_enabled(self):
         b = self.order_page("03001234567")
         self.add_item(b, "2", "4", "4", "1")
-        b.post("submit")
+        b.post(target="submit")
         oid = text(b.page, "orderno")
         [path] = receipts("orders", "gulberg-" + oid)
         with open(path) as f:
@@ -226,7 +226,7 @@ class OrderPage(unittest.TestCase):
                                oid), [("127.0.0.1", "gulberg", 1)])
         b = self.order_page("03211112222", BURGER)
         self.add_item(b, "4", "8", "6", "2")
-        b.post("submit")
+        b.post(target="submit")
         self.assertEqual(text(b.page, "grossamt"), "960")
         self.assertEqual(query("select count(*) from PrintServer where printip=''"), [(0,)])
 
