@@ -77,7 +77,8 @@ class Browser:
 
     def name(self, control):
         """The posted name of a control, found by its id or name's last part."""
-        names = set(Form(self.page).fields) | Form(self.page).buttons
+        form = Form(self.page)
+        names = set(form.fields) | form.buttons
         for n in names:
             if n == control or n.endswith("$" + control):
                 return n
