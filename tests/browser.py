@@ -50,6 +50,13 @@ class Form(html.parser.HTMLParser):
         if self.textarea:
             self.fields[self.textarea] += data
 
+    def name(self, control):
+        """The posted name of a control, found by its id or name's last part."""
+        for n in set(self.fields) | self.buttons:
+            if n == control or n.endswith("$" + control):
+                return n
+        return control
+
 
 class Browser:
     def __init__(self):
@@ -63,29 +70,21 @@ class Browser:
             self.url, self.page = r.geturl(), r.read().decode("utf-8")
         return self.page
 
-    def post(self, button=None, target=None, argument="", **values):
+    def post(self, button=None, target=None, **values):
         """Posts the page's form back: a button's name, or an __EVENTTARGET for the rest."""
         form = Form(self.page)
         fields = dict(form.fields)
-        fields.update({self.name(k): v for k, v in values.items()})
+        fields.update({form.name(k): v for k, v in values.items()})
         if button:
-            fields[self.name(button)] = "x"
+            fields[form.name(button)] = "x"
         if target:
-            fields["__EVENTTARGET"], fields["__EVENTARGUMENT"] = self.name(target), argument
+            fields["__EVENTTARGET"], fields["__EVENTARGUMENT"] = form.name(target), ""
         action = re.search(r'<form[^>]*action="([^"]*)"', self.page).group(1)
         return self.open(html.unescape(action), fields)
 
-    def name(self, control):
-        """The posted name of a control, found by its id or name's last part."""
-        form = Form(self.page)
-        names = set(form.fields) | form.buttons
-        for n in names:
-            if n == control or n.endswith("$" + control):
-                return n
-        return control
-
     def options(self, control):
-        return Form(self.page).options[self.name(control)]
+        form = Form(self.page)
+        return form.options[form.name(control)]
 
     def sign_in(self, user="agent1", password="agent1pass"):
         self.open("home.aspx")

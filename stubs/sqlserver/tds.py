@@ -96,7 +96,7 @@ def results(cursor, done_kind):
 
 
 class Reader:
-    def __init__(self, data, pos=0):
+    def __init__(self, data, pos):
         self.data, self.pos = data, pos
 
     def take(self, n):
