@@ -344,6 +344,7 @@ public partial class Customer : System.Web.UI.Page
     //compare with grid view from phone
     protected void profileBind()
     {
+        data = Session["contact"].ToString();
         data2 = Session["location"].ToString();
         string connectionString = WebConfigurationManager.ConnectionStrings["myConnectionString"].ConnectionString;
         using (SqlConnection conn = new SqlConnection(connectionString))

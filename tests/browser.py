@@ -70,15 +70,15 @@ class Browser:
             self.url, self.page = r.geturl(), r.read().decode("utf-8")
         return self.page
 
-    def post(self, button=None, target=None, **values):
-        """Posts the page's form back: a button's name, or an __EVENTTARGET for the rest."""
+    def post(self, button=None, target=None, argument="", **values):
+        """Posts the page's form back: a button's name, or an __EVENTTARGET (and its argument) for the rest."""
         form = Form(self.page)
         fields = dict(form.fields)
         fields.update({form.name(k): v for k, v in values.items()})
         if button:
             fields[form.name(button)] = "x"
         if target:
-            fields["__EVENTTARGET"], fields["__EVENTARGUMENT"] = form.name(target), ""
+            fields["__EVENTTARGET"], fields["__EVENTARGUMENT"] = form.name(target), argument
         action = re.search(r'<form[^>]*action="([^"]*)"', self.page).group(1)
         return self.open(html.unescape(action), fields)
 

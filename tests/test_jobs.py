@@ -103,6 +103,17 @@ class CustomerPage(unittest.TestCase):
         for button in ("Button1", "Button3", "Button4", "Button5"):
             self.assertNotIn('id="%s"' % button, b.page)
 
+    def test_profile_list_pages_past_ten_customers(self):
+        for i in range(12):
+            add_customer("03009990000")
+        b = Browser()
+        b.sign_in()
+        b.post("submitbtn", location=PIZZA, customer="03009990000")
+        self.assertEqual(b.page.count('value="Action"'), 10)
+        b.post(target="GridView2", argument="Page$2")
+        self.assertNotIn("No record found", b.page)
+        self.assertEqual(b.page.count('value="Action"'), 2)
+
     def test_picked_customer_shows_details_delivery_and_tabs(self):
         cid = add_customer("03330000001", area=2, brancharea=2)
         add_order(cid, oid=901)
