@@ -42,11 +42,17 @@ def text(page, control):
     return re.search(r'id="%s"[^>]*>([^<]*)<' % control, page).group(1)
 
 
-def customer(phone, shop=PIZZA, agent="agent1"):
-    """Signs in, takes a call on home and picks the first customer listed for it."""
+def call(phone, shop=PIZZA, agent="agent1"):
+    """Signs in and takes a call on home: the customer page for that number and shop."""
     b = Browser()
     b.sign_in(agent, agent + "pass")
     b.post("submitbtn", location=shop, customer=phone)
+    return b
+
+
+def customer(phone, shop=PIZZA, agent="agent1"):
+    """Takes a call and picks the first customer listed for it."""
+    b = call(phone, shop, agent)
     b.post("pick")
     return b
 
@@ -72,9 +78,7 @@ class SignIn(unittest.TestCase):
 
 class Home(unittest.TestCase):
     def test_shop_and_number_open_the_customer_page(self):
-        b = Browser()
-        b.sign_in()
-        b.post("submitbtn", location=BURGER, customer="03211112222")
+        b = call("03211112222", BURGER)
         self.assertEqual(text(b.page, "order_org"), "Burger House")
         self.assertIn("Sara", b.page)
 
@@ -96,19 +100,15 @@ class CustomerPage(unittest.TestCase):
         b = customer("03001234567")
         self.assertTrue(b.url.endswith("/Customer.aspx?id=1"))
         self.assertIn('value="Ali"', b.page)
-        b = Browser()
-        b.sign_in()
-        b.post("submitbtn", location=BURGER, customer="03001234567")  # Ali is a Pizza Corner customer
+        b = call("03001234567", BURGER)  # Ali is a Pizza Corner customer
         self.assertIn("No record found", b.page)
         for button in ("Button1", "Button3", "Button4", "Button5"):
             self.assertNotIn('id="%s"' % button, b.page)
 
     def test_profile_list_pages_past_ten_customers(self):
-        for i in range(12):
+        for _ in range(12):
             add_customer("03009990000")
-        b = Browser()
-        b.sign_in()
-        b.post("submitbtn", location=PIZZA, customer="03009990000")
+        b = call("03009990000", PIZZA)
         self.assertEqual(b.page.count('value="Action"'), 10)
         b.post(target="GridView2", argument="Page$2")
         self.assertNotIn("No record found", b.page)
@@ -136,9 +136,7 @@ class CustomerPage(unittest.TestCase):
         self.assertIn("<td>APPROVED</td>", b.page)
 
     def test_new_customer_is_stored_for_the_shop_and_listed(self):
-        b = Browser()
-        b.sign_in()
-        b.post("submitbtn", location=PIZZA, customer="03440000002")
+        b = call("03440000002", PIZZA)
         b.post(target="DropDownList1", DropDownList1="1")
         b.post(target="DropDownList2", DropDownList2="2")
         self.assertEqual(b.options("DropDownList4"), ["1"])
