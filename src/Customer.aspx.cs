@@ -13,6 +13,7 @@ public partial class Customer : System.Web.UI.Page
     //global variables
     private string data;
     private string data2;
+    private string cusid;
 
     protected void Page_Load(object sender, EventArgs e)
     {
@@ -24,7 +25,7 @@ public partial class Customer : System.Web.UI.Page
             {
                 //the query string
                 string id = Request.QueryString["id"];
-                if (id != "0")
+                if (id != "0" && id != null)
                 {
                     //retrieve info from table customers
                     retreive_data(id);
@@ -149,6 +150,11 @@ public partial class Customer : System.Web.UI.Page
             DropDownList2.ClearSelection();
             DropDownList2.Items.FindByValue(area).Selected = true;
             DropDownList2_SelectedIndexChanged(this, EventArgs.Empty);
+            //---selects the stored branch area and branch------>
+            DropDownList3.ClearSelection();
+            DropDownList3.Items.FindByValue(brancharea).Selected = true;
+            DropDownList4.ClearSelection();
+            DropDownList4.Items.FindByValue(branch).Selected = true;
             //---loads the delivery details of the branch------>
             DropDownList4_SelectedIndexChanged(this, EventArgs.Empty);
         }
@@ -159,7 +165,7 @@ public partial class Customer : System.Web.UI.Page
     protected void upd_data()
     {
 
-        string query = "UPDATE Customer SET firstname=@FirstName, lastname=@LastName, phone2=@phone2, city=@city, address=@address,description=@description,area=@area,brancharea=@brancharea,branch=@branch WHERE phone=@phone";
+        string query = "UPDATE Customer SET firstname=@FirstName, lastname=@LastName, phone2=@phone2, city=@city, address=@address,description=@description,area=@area,brancharea=@brancharea,branch=@branch,phone=@phone WHERE cid=@cid";
 
         string connectionString = WebConfigurationManager.ConnectionStrings["myConnectionString"].ConnectionString;
         using (SqlConnection conn = new SqlConnection(connectionString))
@@ -177,6 +183,7 @@ public partial class Customer : System.Web.UI.Page
             cmd.Parameters.AddWithValue("@phone", SqlDbType.VarChar).Value = phone.Value;            
             cmd.Parameters.AddWithValue("@brancharea", SqlDbType.VarChar).Value = DropDownList3.SelectedItem.Value;
             cmd.Parameters.AddWithValue("@branch", SqlDbType.VarChar).Value = DropDownList4.SelectedItem.Value;
+            cmd.Parameters.AddWithValue("@cid", Request.QueryString["id"] ?? "");
 
             cmd.ExecuteNonQuery();
             conn.Close();
@@ -318,6 +325,7 @@ public partial class Customer : System.Web.UI.Page
             int RowsAffected = cmd.ExecuteNonQuery();
             if (RowsAffected > 0)
             {
+                cusid = new SqlCommand("select @@IDENTITY", conn).ExecuteScalar().ToString();
                 profileBind();
             }
         }
@@ -325,6 +333,7 @@ public partial class Customer : System.Web.UI.Page
         {
             if (cmd != null)
                 cmd.Dispose();
+            conn.Close();
         }
     }
 
@@ -552,6 +561,7 @@ public partial class Customer : System.Web.UI.Page
         {
             if (cmd != null)
                 cmd.Dispose();
+            conn.Close();
         }
     }
 
@@ -566,7 +576,7 @@ public partial class Customer : System.Web.UI.Page
     {
         Session["branchid"] = DropDownList4.SelectedItem.Value;
 
-        Session["cusid"] = Request.QueryString["id"];
+        Session["cusid"] = cusid ?? Request.QueryString["id"];
 
         Server.Transfer("Order.aspx");
         

@@ -359,7 +359,7 @@ public partial class Order : System.Web.UI.Page
         }
         else{ pickup = "0";}
 
-        string query = "select last_oid from tbl_branch where branch_id=@bid";
+        string query = "select last_oid from tbl_branch with (updlock) where branch_id=@bid";
         string CS = System.Web.Configuration.WebConfigurationManager.ConnectionStrings["myConnectionString"].ConnectionString;
 
         if (this.ViewState["CurrentTable"] != null)
@@ -368,14 +368,16 @@ public partial class Order : System.Web.UI.Page
             using (SqlConnection sqlcon = new SqlConnection(CS))
             {
                 sqlcon.Open();
-                using (SqlCommand cmd = new SqlCommand(query, sqlcon))
+                // the number is read, used and advanced in one transaction that locks the branch row
+                SqlTransaction tran = sqlcon.BeginTransaction();
+                using (SqlCommand cmd = new SqlCommand(query, sqlcon, tran))
                 {
                     cmd.Parameters.AddWithValue("@bid", bid);
                     oid = cmd.ExecuteScalar().ToString();
                     maxoid = Int32.Parse(oid);
                 }
                 string query2 = "insert into [Order](oid,ordername,ordertime,pending,closed,orderbranch,description,pickup,agent) values(@oid,@ordername,@ordertime,'1','0',@orderbranch,@description,@pickup,@agent)";
-                using (SqlCommand sqlcmd = new SqlCommand(query2, sqlcon))
+                using (SqlCommand sqlcmd = new SqlCommand(query2, sqlcon, tran))
                 {
                     sqlcmd.Parameters.AddWithValue("@oid", maxoid + 1);
                     sqlcmd.Parameters.AddWithValue("@ordername", data);
@@ -392,7 +394,7 @@ public partial class Order : System.Web.UI.Page
                 // update last oid in branch table 
 
                 string query3 = "update tbl_branch set last_oid = @lastoid,updated=CURRENT_TIMESTAMP where branch_id =@bid ";
-                using (SqlCommand sqlcmd2 = new SqlCommand(query3, sqlcon))
+                using (SqlCommand sqlcmd2 = new SqlCommand(query3, sqlcon, tran))
                 {
                     sqlcmd2.Parameters.AddWithValue("@lastoid", maxoid + 1);
                     sqlcmd2.Parameters.AddWithValue("@bid", bid);
@@ -412,7 +414,7 @@ public partial class Order : System.Web.UI.Page
                         TextBox box6 = (TextBox)Gridview1.Rows[i].Cells[6].FindControl("TextBox6");
                         TextBox box7 = (TextBox)Gridview1.Rows[i].Cells[7].FindControl("TextBox7");
                         string query4 = "insert into Orderdetail(itemname,unitsize,optA,optB,price,qty,instruction,oid,orderbranch,ordertime) values(@itemname,@unitsize,@optA,@optB,@price,@qty,@instruction,@oid,@orderbranch,@ordertime)";
-                        SqlCommand sqlcmd3 = new SqlCommand(query4, sqlcon);
+                        SqlCommand sqlcmd3 = new SqlCommand(query4, sqlcon, tran);
                         sqlcmd3.Parameters.AddWithValue("@itemname", box1.Text);
                         sqlcmd3.Parameters.AddWithValue("@unitsize", box2.Text);
                         sqlcmd3.Parameters.AddWithValue("@optA", box3.Text);
@@ -428,6 +430,7 @@ public partial class Order : System.Web.UI.Page
 
                     }
                 }
+                tran.Commit();
                 sqlcon.Close();
 
                 if (!takeaway.Checked)
@@ -741,7 +744,7 @@ public partial class Order : System.Web.UI.Page
             using (SqlCommand sqlcmd = new SqlCommand(query, sqlcon))
             {
                 sqlcmd.Parameters.AddWithValue("@username", ext);
-                extno= sqlcmd.ExecuteScalar().ToString();
+                extno= Convert.ToString(sqlcmd.ExecuteScalar());
             }
             using (SqlCommand ncmd = new SqlCommand(noti_q, sqlcon))
             {

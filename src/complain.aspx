@@ -15,7 +15,7 @@
 <asp:GridView ID="GridView1" runat="server" AllowPaging="true" OnPageIndexChanging="order_PageIndexChanging" OnRowCommand="GridView1_RowCommand">
   <Columns>
     <asp:TemplateField><ItemTemplate>
-      <asp:Button ID="pick" runat="server" Text="Select" CommandArgument='<%# Eval("oid") %>' />
+      <asp:Button ID="pick" runat="server" Text="Select" CommandName="Pick" CommandArgument='<%# Eval("oid") %>' />
     </ItemTemplate></asp:TemplateField>
   </Columns>
 </asp:GridView>

@@ -159,8 +159,12 @@ public partial class complain : System.Web.UI.Page
     {
         // The chosen order number is kept in a label, so it survives postbacks through view state
         // and is what send_Click checks and stores.
-        string oid = e.CommandArgument.ToString();
-        orderno.Text = oid;
+        // Only the grid's pick button sets it; paging raises this event too.
+        if (e.CommandName == "Pick")
+        {
+            string oid = e.CommandArgument.ToString();
+            orderno.Text = oid;
+        }
 
     }
     protected void orderbtn_Click(object sender, EventArgs e)
@@ -192,8 +196,8 @@ public partial class complain : System.Web.UI.Page
             {
                 check1.Parameters.AddWithValue("@username", curruser ?? "");
                 // The agent's extension is held in the Email column of Users. If the user has no
-                // row, ExecuteScalar returns null and ToString throws.
-                extentionuser = check1.ExecuteScalar().ToString();
+                // row, the extension is empty and no call is closed.
+                extentionuser = Convert.ToString(check1.ExecuteScalar());
             }
             string sql = "update call_log set endcall='1', time2=CURRENT_TIMESTAMP where notify='1' and endcall='0' and ext=@ext and cli = @cli and did = @did";
             using (SqlCommand myCommand = new SqlCommand(sql, conn))
@@ -222,21 +226,22 @@ public partial class complain : System.Web.UI.Page
             string branchid = Session["branchid"].ToString();
             string ConnectionString = System.Web.Configuration.WebConfigurationManager.ConnectionStrings["myConnectionString"].ConnectionString;
             // Complaint numbers run per branch. The next number is last_cid + 1, so if last_cid is
-            // 41 the new complaint is 42 and last_cid becomes 42. The read, insert and update are
-            // not in one transaction, so two agents on the same branch can get the same number.
-            string sql = "select last_cid from tbl_branch where branch_id=@branchid";
+            // 41 the new complaint is 42 and last_cid becomes 42. The read, insert and update run in
+            // one transaction that locks the branch row, so two agents on a branch get their own numbers.
+            string sql = "select last_cid from tbl_branch with (updlock) where branch_id=@branchid";
             using (SqlConnection conn = new SqlConnection(ConnectionString))
             {
                 conn.Open();
+                SqlTransaction tran = conn.BeginTransaction();
                 int val;
-                using (SqlCommand check1 = new SqlCommand(sql, conn))
+                using (SqlCommand check1 = new SqlCommand(sql, conn, tran))
                 {
                     check1.Parameters.AddWithValue("@branchid", branchid);
                     string cidnew = check1.ExecuteScalar().ToString();
                     val = int.Parse(cidnew);
                 }
                 string sql2 = "insert into complaints(cid,name,phone,type,priority,description,oid,initiate,process,resolved,closed,branchid,inittime,agent) values(@cid,@name,@phone,@type,@priority,@description,@oid,'1','0','0','0',@branchid,CURRENT_TIMESTAMP,@agent) ";
-                using (SqlCommand myCommand = new SqlCommand(sql2, conn))
+                using (SqlCommand myCommand = new SqlCommand(sql2, conn, tran))
                 {
                     myCommand.Parameters.AddWithValue("@cid", (val + 1).ToString());
                     myCommand.Parameters.AddWithValue("@name", name.Value);
@@ -252,12 +257,13 @@ public partial class complain : System.Web.UI.Page
                 // This must run after the insert so the counter only advances once a complaint row
                 // exists.
                 string sql3 = "update tbl_branch set last_cid = @cid,updated2=CURRENT_TIMESTAMP where branch_id =@branchid ";
-                using (SqlCommand myCommand1 = new SqlCommand(sql3, conn))
+                using (SqlCommand myCommand1 = new SqlCommand(sql3, conn, tran))
                 {
                     myCommand1.Parameters.AddWithValue("@cid", (val + 1).ToString());
                     myCommand1.Parameters.AddWithValue("@branchid", branchid);
                     myCommand1.ExecuteNonQuery();
                 }
+                tran.Commit();
                 conn.Close();
                 complainid.Text = (val + 1).ToString();
                 send.Visible = false;

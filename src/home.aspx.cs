@@ -77,7 +77,7 @@ public partial class home : System.Web.UI.Page
             using (SqlCommand check1 = new SqlCommand(sql1, conn))
             {
                 check1.Parameters.AddWithValue("@username", curruser ?? "");
-                extentionuser = check1.ExecuteScalar().ToString();
+                extentionuser = Convert.ToString(check1.ExecuteScalar());
             }
             try
             {

@@ -19,7 +19,7 @@ public partial class reservation : System.Web.UI.Page
     {
         check_data();
         order_for(data2);
-        string custid = Request.QueryString["id"];
+        string custid = data;
         if (!IsPostBack)
         {
             retreive_data(custid);
@@ -132,11 +132,13 @@ public partial class reservation : System.Web.UI.Page
         string dor = dateofreserve.Value + " " + timepicker1.Text;
         string branchid = Session["branchid"].ToString();
         string connectionString = System.Web.Configuration.WebConfigurationManager.ConnectionStrings["myConnectionString"].ConnectionString;
-        string query = "select last_rid from tbl_branch where branch_id=@branchid";
+        string query = "select last_rid from tbl_branch with (updlock) where branch_id=@branchid";
         using (SqlConnection connection = new SqlConnection(connectionString))
         {
             connection.Open();
-            using (SqlCommand command = new SqlCommand(query, connection))
+            // the number is read, used and advanced in one transaction that locks the branch row
+            SqlTransaction tran = connection.BeginTransaction();
+            using (SqlCommand command = new SqlCommand(query, connection, tran))
             {
                 command.Parameters.AddWithValue("@branchid", branchid);
                 string a = command.ExecuteScalar().ToString();
@@ -145,7 +147,7 @@ public partial class reservation : System.Web.UI.Page
             string query3 = "insert into reservation(rid,name,cli,date,guest,child,chairqty,citizen,wheelchairqty,smoking,type,description,branchid,reservetime,approved,finished,agent) " +
                                 "values(@rid,@name,@cli,"+
                                 "CONVERT(DATETIME, @dor, 0),@guest,@child,@chairqty,@citizen,@wheelchairqty,@smoking,@type,@description,@branchid,@reservetime,'0','0',@agent) ";
-            using (SqlCommand command = new SqlCommand(query3, connection))
+            using (SqlCommand command = new SqlCommand(query3, connection, tran))
             {
                 command.Parameters.AddWithValue("@rid", (ida + 1).ToString());
                 command.Parameters.AddWithValue("@name", name.Value ?? "");
@@ -166,13 +168,14 @@ public partial class reservation : System.Web.UI.Page
             }
 
             string query2 = "update tbl_branch set last_rid = @rid,updated3=CURRENT_TIMESTAMP where branch_id =@branchid ";
-            using (SqlCommand command = new SqlCommand(query2, connection))
+            using (SqlCommand command = new SqlCommand(query2, connection, tran))
             {
                 command.Parameters.AddWithValue("@rid", (ida + 1).ToString());
                 command.Parameters.AddWithValue("@branchid", branchid);
                 command.ExecuteNonQuery();
             }
             // Finish
+            tran.Commit();
             connection.Close();
             reserveno.Text = (ida + 1).ToString();
             send.Visible = false;
@@ -200,7 +203,7 @@ public partial class reservation : System.Web.UI.Page
             using (SqlCommand command = new SqlCommand(query4, connection))
             {
                 command.Parameters.AddWithValue("@username", curuser ?? "");
-                agent = command.ExecuteScalar().ToString();
+                agent = Convert.ToString(command.ExecuteScalar());
             }
 
             string query5 = "update call_log set endcall='1', time2=CURRENT_TIMESTAMP where notify='1' and endcall='0' and ext=@ext and cli = @cli and did = @did";
@@ -267,7 +270,7 @@ public partial class reservation : System.Web.UI.Page
         string cid = Session["cusid"].ToString();
         string connectionString = System.Web.Configuration.WebConfigurationManager.ConnectionStrings["myConnectionString"].ConnectionString;
         string query = "select date,guest,child,chairqty,citizen,wheelchairqty,CASE smoking when '1' then 'YES' when '0' then 'NO' END as smoking,type,description,reservetime from reservation where rid = @rid and branchid = @branchid and convert(varchar(19), reservetime, 121) LIKE @now + '%'";
-        string query1 = "select (Customer.firstname+' '+Customer.lastname) as name,(Customer.phone+','+Customer.phone2) as phone,tbl_city.city_name,Customer.description,Customer.address from Customer join tbl_city on Customer.city = tbl_city.city_id  where Customer.phone in (select cli from reservation where rid =@rid and branchid = @branchid and convert(varchar(19), reservetime, 121) LIKE @now + '%' ) ";
+        string query1 = "select (Customer.firstname+' '+Customer.lastname) as name,(Customer.phone+','+Customer.phone2) as phone,tbl_city.city_name,Customer.description,Customer.address from Customer join tbl_city on Customer.city = tbl_city.city_id  where Customer.cid = @cid";
         // Establish Connection
         using (SqlConnection connection = new SqlConnection(connectionString))
         {
@@ -297,6 +300,7 @@ public partial class reservation : System.Web.UI.Page
                     command1.Parameters.AddWithValue("@rid", reserveno.Text ?? "");
                     command1.Parameters.AddWithValue("@branchid", branchid);
                     command1.Parameters.AddWithValue("@now", now);
+                    command1.Parameters.AddWithValue("@cid", cid);
                     SqlDataAdapter sda1 = new SqlDataAdapter(command1);
                     DataSet ds1 = new DataSet();
                     sda1.Fill(ds1, "Customer");
@@ -385,6 +389,21 @@ public partial class reservation : System.Web.UI.Page
                             if ((line2 + word2).Length < 30)
                             {
                                 line2 += string.Format("{0} ", word2);
+                                build.AppendLine(line2);
+                                line2 = "";
+                            }
+                            else
+                            {
+                                // a longer line is wrapped by words, as the address is
+                                foreach (string word in word2.Split(' '))
+                                {
+                                    if ((line2 + word).Length >= 30)
+                                    {
+                                        build.AppendLine(line2);
+                                        line2 = "";
+                                    }
+                                    line2 += string.Format("{0} ", word);
+                                }
                                 build.AppendLine(line2);
                                 line2 = "";
                             }

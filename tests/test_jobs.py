@@ -4,6 +4,8 @@ import os
 import re
 import sqlite3
 import sys
+import threading
+import time
 import unittest
 
 from browser import Browser
@@ -57,6 +59,26 @@ def customer(phone, shop=PIZZA, agent="agent1"):
     return b
 
 
+def at_once(browsers, *args, **values):
+    """Agents posting at the same moment: the posts wait on a held write lock, then run side by side."""
+    db = sqlite3.connect(DB, isolation_level=None)
+    db.execute("begin immediate")
+    threads = [threading.Thread(target=b.post, args=args, kwargs=values) for b in browsers]
+    for t in threads:
+        t.start()
+    time.sleep(2)
+    db.execute("commit")
+    for t in threads:
+        t.join()
+    db.close()
+
+
+def without_extension(test, agent="agent2"):
+    """The agent signs in but has no Users row (no extension) until the test ends."""
+    query("update Users set username='none' where username=?", agent)
+    test.addCleanup(query, "update Users set username=? where username='none'", agent)
+
+
 def take_call(phone, shop=PIZZA):
     """Signs agent2 in, logs a call to extension 102 and lets the home page's timer pick it up."""
     b = Browser()
@@ -93,6 +115,14 @@ class Home(unittest.TestCase):
         self.assertEqual(text(b.page, "order_org"), "Pizza Corner")
         self.assertIn("Ali", b.page)
         self.assertEqual(query("select notify from call_log where cli='03001234567' and ext='102'"), [(1,)])
+
+    def test_timer_for_an_agent_without_an_extension_stays_home(self):
+        b = Browser()
+        b.sign_in("agent2", "agent2pass")
+        without_extension(self)
+        b.post(target="Timer1")
+        self.assertTrue(b.url.endswith("/home.aspx"))
+        self.assertIn('id="location"', b.page)
 
 
 class CustomerPage(unittest.TestCase):
@@ -135,7 +165,17 @@ class CustomerPage(unittest.TestCase):
         b.post("Button5")
         self.assertIn("<td>APPROVED</td>", b.page)
 
-    def test_new_customer_is_stored_for_the_shop_and_listed(self):
+    def test_picked_customer_keeps_its_stored_branch(self):
+        with sqlite3.connect(DB) as db:
+            db.execute("insert into Shop values('0423333333', 'Twin Grill', 3), ('0423333333', 'Twin Grill', 4)")
+            db.execute("insert into tbl_branch(branch_id, branch_name, printen) values(3, 'East', 0), (4, 'West', 0)")
+            db.execute("insert into branch_concat values(1, 1, 3, 300, 30, 20), (1, 1, 4, 400, 40, 25)")
+        add_customer("03990000009", "0423333333", branch=4)
+        b = customer("03990000009", "0423333333")
+        self.assertRegex(b.page, r'selected="selected" value="4">West<')
+        self.assertEqual(text(b.page, "dmin"), "400")
+
+    def test_new_customer_is_stored_for_the_shop_then_goes_on_to_ordering(self):
         b = call("03440000002", PIZZA)
         b.post(target="DropDownList1", DropDownList1="1")
         b.post(target="DropDownList2", DropDownList2="2")
@@ -143,14 +183,17 @@ class CustomerPage(unittest.TestCase):
         b.post("submitbtn", firstname="Nadia", lastname="Raza", address="7 Park Road")
         self.assertEqual(query("select firstname, city, area, brancharea, branch, ref from Customer"
                                " where phone='03440000002'"), [("Nadia", 1, 2, 2, 1, PIZZA)])
-        self.assertIn("Nadia", b.page)
+        self.assertIn("Submit order", b.page)  # on to ordering for the new customer
+        self.assertEqual(text(b.page, "dmin"), "800")
 
     def test_update_stores_the_changed_details(self):
+        add_customer("03550000003", BURGER, area=3, brancharea=3, branch=2)
         add_customer("03550000003")
         b = customer("03550000003")
-        b.post("ok", firstname="Omar", address="9 New Street")
-        self.assertEqual(query("select firstname, address from Customer where phone='03550000003'"),
-                         [("Omar", "9 New Street")])
+        b.post("ok", firstname="Omar", address="9 New Street", phone="03550000033")
+        self.assertEqual(query("select firstname, address, phone, ref from Customer where phone like '0355%'"
+                               " order by cid"), [("Test", "1 Test Road", "03550000003", BURGER),
+                                                  ("Omar", "9 New Street", "03550000033", PIZZA)])
 
     def test_complaint_note_is_stored_and_back_returns_home(self):
         b = customer("03001234567")
@@ -212,6 +255,16 @@ class OrderPage(unittest.TestCase):
         b.post("link", linked=str(oid))
         self.assertIn("This order is linked to Order:  %d" % oid, b.page)
 
+    def test_orders_submitted_at_once_get_their_own_numbers(self):
+        pages = [self.order_page("03001234567") for _ in range(2)]
+        for b in pages:
+            self.add_item(b, "2", "4", "4", "1")
+        at_once(pages, target="submit")
+        numbers = [text(b.page, "orderno") for b in pages]
+        self.assertNotEqual(numbers[0], numbers[1])
+        self.assertEqual(query("select count(*) from Orderdetail where oid in (?, ?) and orderbranch=1", *numbers),
+                         [(2,)])
+
     def test_takeaway_is_the_total_alone(self):
         b = self.order_page("03211112222", BURGER)
         self.add_item(b, "4", "8", "6", "2")
@@ -262,26 +315,63 @@ class ComplaintPage(unittest.TestCase):
         b.post("send", description="Rude call")
         self.assertEqual(query("select cid, oid from complaints where description='Rude call'"), [(last + 2, "")])
 
+    def test_paging_the_orders_picks_none(self):
+        cid = add_customer("03770000015")
+        for oid in range(910, 921):
+            add_order(cid, oid=oid)
+        b = customer("03770000015")
+        b.post("Button3")
+        b.post("complainbtn")
+        b.post(target="GridView1", argument="Page$2")
+        self.assertIn("<td>920</td>", b.page)
+        self.assertEqual(text(b.page, "orderno"), "")
+
+    def test_complaints_sent_at_once_get_their_own_numbers(self):
+        pages = [customer("03001234567") for _ in range(2)]
+        for b in pages:
+            b.post("Button3")
+            b.post("complainbtn")
+            b.post(target="nonorder", about="nonorder")
+        at_once(pages, "send", description="Same moment")
+        self.assertNotEqual(text(pages[0].page, "complainid"), text(pages[1].page, "complainid"))
+
 
 class ReservationPage(unittest.TestCase):
     def test_booking_is_stored_numbered_and_printed(self):
-        b = customer("03001234567")
+        with sqlite3.connect(DB) as db:  # the same caller at another shop
+            db.execute("insert into Customer(firstname, lastname, phone, phone2, city, address, ref)"
+                       " values('Other', 'Shop', '03001111111', '', 2, 'Elsewhere', ?)", (BURGER,))
+        add_customer("03001111111")
+        b = customer("03001111111")
         b.post("Button3")
         b.post("reservebtn")
         last = query("select last_rid from tbl_branch where branch_id=1")[0][0]
         b.post("send", dateofreserve="2026-12-24", timepicker1="19:30", Text1="4", Text2="1", Text3="1",
-               Text4="2", Text5="1", smoke="on", type="Birthday", description="Window table")
+               Text4="2", Text5="1", smoke="on", type="Birthday",
+               description="Window table\nPlease keep two high chairs ready near the door")
         rid = last + 1
         self.assertEqual(text(b.page, "reserveno"), str(rid))
         self.assertEqual(query("select date, guest, child, chairqty, citizen, wheelchairqty, smoking, type, cli"
                                " from reservation where rid=? and branchid=1", rid),
-                         [("2026-12-24 19:30:00", 4, 1, 1, 2, 1, 1, "Birthday", "03001234567")])
+                         [("2026-12-24 19:30:00", 4, 1, 1, 2, 1, 1, "Birthday", "03001111111")])
         self.assertEqual(query("select last_rid from tbl_branch where branch_id=1"), [(rid,)])
         [path] = receipts("reservations", "gulberg-%d" % rid)
         with open(path) as f:
-            self.assertIn("RESERVATION# :%d" % rid, f.read())
+            receipt = f.read()
+        self.assertIn("RESERVATION# :%d" % rid, receipt)
+        self.assertIn("Customer  :Test Caller", receipt)
+        self.assertIn("near the door", receipt)  # a long note line is wrapped, not dropped
         self.assertEqual(query("select count(*) from PrintServer where filename=? and isreservation=1", str(rid)),
                          [(1,)])
+
+
+    def test_bookings_made_at_once_get_their_own_numbers(self):
+        pages = [customer("03001234567") for _ in range(2)]
+        for b in pages:
+            b.post("Button3")
+            b.post("reservebtn")
+        at_once(pages, "send", dateofreserve="2026-12-25", timepicker1="20:00", Text1="2")
+        self.assertNotEqual(text(pages[0].page, "reserveno"), text(pages[1].page, "reserveno"))
 
 
 class EndCall(unittest.TestCase):
@@ -300,6 +390,17 @@ class EndCall(unittest.TestCase):
                              [(1, 1, 1)])
             b.open("Order.aspx")  # the session is cleared: back to home
             self.assertIn('id="location"', b.page)
+
+    def test_an_agent_without_an_extension_still_ends_the_call(self):
+        for page, button in (("", "end"), ("complainbtn", "back"), ("reservebtn", "back")):
+            b = customer("03001234567", agent="agent2")
+            b.post("Button3")
+            if page:
+                b.post(page)
+            without_extension(self)
+            b.post(button)
+            self.assertIn('id="location"', b.page)
+            self.doCleanups()
 
 
 if __name__ == "__main__":

@@ -2,7 +2,8 @@
 statement on SQLite.
 
 SQL Server cannot be had here. The pages speak TDS through System.Data.SqlClient; this
-server answers PRELOGIN and LOGIN7, takes SQL batches and sp_executesql RPCs, rewrites
+server answers PRELOGIN and LOGIN7, takes SQL batches, sp_executesql RPCs and the
+requests that begin, commit and roll back a transaction (a write lock on the whole file), rewrites
 the few SQL Server idioms the given statements use that SQLite lacks, runs them on the
 SQLite database file and sends the rows back. It is not SQL Server and does no more.
 
@@ -32,6 +33,8 @@ def rewrite(sql):
                       r"substr(\2, 1, \1)", code)
         code = re.sub(r"(?i)convert\s*\(\s*datetime\s*,\s*([^,()]+)\s*,\s*0\s*\)", r"datetime(\1)", code)
         code = re.sub(r"(?i)getdate\s*\(\s*\)", "datetime('now','localtime')", code)
+        code = re.sub(r"(?i)\bwith\s*\(\s*updlock\s*\)", "", code)  # the transaction locks the file
+        code = re.sub(r"(?i)@@identity\b", "last_insert_rowid()", code)
         code = re.sub(r"(?i)\bint\s+identity\s*\(\s*1\s*,\s*1\s*\)", "INTEGER", code)
         parts[i] = code
     return "".join(parts)
@@ -203,6 +206,13 @@ class Handler(socketserver.BaseRequestHandler):
                         values.append((name.lstrip("@"), reader.value()))
                     # the statement, its declarations, then the named parameters
                     self.send(0x04, self.run(db, values[0][1], dict(values[2:]), 0xFE))
+                elif kind == 0x0E:  # transaction manager: 5 begin, 7 commit, 8 roll back
+                    request = struct.unpack("<H", data[struct.unpack("<I", data[:4])[0]:][:2])[0]
+                    tran = struct.pack("<Q", 1)
+                    change = {5: b"\x08\x08" + tran + b"\x00", 7: b"\x09\x00\x08" + tran,
+                              8: b"\x0a\x00\x08" + tran}[request]
+                    db.execute({5: "begin immediate", 7: "commit", 8: "rollback"}[request])
+                    self.send(0x04, token(0xE3, change) + done(0xFD))
                 elif kind == 0x06:  # attention
                     self.send(0x04, bytes([0xFD]) + struct.pack("<HHQ", 0x20, 0, 0))
         finally:
