@@ -3,9 +3,9 @@ statement on SQLite.
 
 SQL Server cannot be had here. The pages speak TDS through System.Data.SqlClient; this
 server answers PRELOGIN and LOGIN7, takes SQL batches, sp_executesql RPCs and the
-requests that begin, commit and roll back a transaction (a write lock on the whole file), rewrites
-the few SQL Server idioms the given statements use that SQLite lacks, runs them on the
-SQLite database file and sends the rows back. It is not SQL Server and does no more.
+requests that begin, commit and roll back a transaction (a write lock on the whole
+file), rewrites the few SQL Server idioms the given statements use that SQLite lacks,
+runs them on the SQLite database file and sends the rows back. It is not SQL Server and does no more.
 
     python3 tds.py DATABASE PORT              serve
     python3 tds.py DATABASE --load FILE...    run T-SQL files into DATABASE
@@ -207,7 +207,7 @@ class Handler(socketserver.BaseRequestHandler):
                     # the statement, its declarations, then the named parameters
                     self.send(0x04, self.run(db, values[0][1], dict(values[2:]), 0xFE))
                 elif kind == 0x0E:  # transaction manager: 5 begin, 7 commit, 8 roll back
-                    request = struct.unpack("<H", data[struct.unpack("<I", data[:4])[0]:][:2])[0]
+                    request = Reader(data, struct.unpack("<I", data[:4])[0]).unpack("H")
                     tran = struct.pack("<Q", 1)
                     change = {5: b"\x08\x08" + tran + b"\x00", 7: b"\x09\x00\x08" + tran,
                               8: b"\x0a\x00\x08" + tran}[request]
