@@ -343,11 +343,11 @@ public partial class Order : System.Web.UI.Page
     {
       if (int.Parse(grandtot.Text) < int.Parse(dmin.Text))
         {
-          ScriptManager.RegisterClientScriptBlock((Page)this,this.GetType(),"alertMessage","alert('Order must exceed min Order limit!')",true);
+          ScriptManager.RegisterClientScriptBlock(this,this.GetType(),"alertMessage","alert('Order must exceed min Order limit!')",true);
           return;
         }
         int maxoid;
-        String now = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss").ToString();   // used in multiple occasions later on so is set to a behind the scene variable
+        String now = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");   // used in multiple occasions later on so is set to a behind the scene variable
         Session["now"] = now;
         String oid = "";
         int i = 0;
@@ -627,7 +627,7 @@ public partial class Order : System.Web.UI.Page
         {
             DataTable dt = (DataTable)ViewState["CurrentTable"];
             DataRow drCurrentRow = null;
-            int rowID = Convert.ToInt32(e.RowIndex);
+            int rowID = e.RowIndex;
 
             if (dt.Rows.Count > 1)
             {
@@ -664,7 +664,7 @@ public partial class Order : System.Web.UI.Page
 
         catch (NullReferenceException)
         {
-            ScriptManager.RegisterClientScriptBlock((Page)this,this.GetType(),"alertMessage","alert('SELECT A VALID OPTION !!!')",true);
+            ScriptManager.RegisterClientScriptBlock(this,this.GetType(),"alertMessage","alert('SELECT A VALID OPTION !!!')",true);
             return;
         }
     }

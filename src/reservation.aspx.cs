@@ -127,7 +127,7 @@ public partial class reservation : System.Web.UI.Page
     {
         int ida;
 
-        string now = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss").ToString();
+        string now = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
         Session["now"] = now;
         string dor = dateofreserve.Value + " " + timepicker1.Text;
         string branchid = Session["branchid"].ToString();
