@@ -349,7 +349,6 @@ public partial class Order : System.Web.UI.Page
         int maxoid;
         String now = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");   // used in multiple occasions later on so is set to a behind the scene variable
         Session["now"] = now;
-        String oid = "";
         int i = 0;
         string bid = Session["branchid"].ToString();
         String pickup;
@@ -373,8 +372,7 @@ public partial class Order : System.Web.UI.Page
                 using (SqlCommand cmd = new SqlCommand(query, sqlcon, tran))
                 {
                     cmd.Parameters.AddWithValue("@bid", bid);
-                    oid = cmd.ExecuteScalar().ToString();
-                    maxoid = Int32.Parse(oid);
+                    maxoid = Int32.Parse(cmd.ExecuteScalar().ToString());
                 }
                 string query2 = "insert into [Order](oid,ordername,ordertime,pending,closed,orderbranch,description,pickup,agent) values(@oid,@ordername,@ordertime,'1','0',@orderbranch,@description,@pickup,@agent)";
                 using (SqlCommand sqlcmd = new SqlCommand(query2, sqlcon, tran))
@@ -995,7 +993,6 @@ public partial class Order : System.Web.UI.Page
             print.AppendLine();
             // saw formatting end
 
-            string ip = Request.PhysicalApplicationPath;  // directory path
             string date1 = DateTime.Now.ToString("yyyy-MM-dd");
             Directory.CreateDirectory("C:\\HOSTED\\printinfo\\" + Ip + "\\" + date1 + "\\orders");
 

@@ -237,8 +237,7 @@ public partial class complain : System.Web.UI.Page
                 using (SqlCommand check1 = new SqlCommand(sql, conn, tran))
                 {
                     check1.Parameters.AddWithValue("@branchid", branchid);
-                    string cidnew = check1.ExecuteScalar().ToString();
-                    val = int.Parse(cidnew);
+                    val = int.Parse(check1.ExecuteScalar().ToString());
                 }
                 string sql2 = "insert into complaints(cid,name,phone,type,priority,description,oid,initiate,process,resolved,closed,branchid,inittime,agent) values(@cid,@name,@phone,@type,@priority,@description,@oid,'1','0','0','0',@branchid,CURRENT_TIMESTAMP,@agent) ";
                 using (SqlCommand myCommand = new SqlCommand(sql2, conn, tran))

@@ -19,10 +19,9 @@ public partial class reservation : System.Web.UI.Page
     {
         check_data();
         order_for(data2);
-        string custid = data;
         if (!IsPostBack)
         {
-            retreive_data(custid);
+            retreive_data(data);
         }
         reserveinfo.Visible = false;
 
@@ -141,8 +140,7 @@ public partial class reservation : System.Web.UI.Page
             using (SqlCommand command = new SqlCommand(query, connection, tran))
             {
                 command.Parameters.AddWithValue("@branchid", branchid);
-                string a = command.ExecuteScalar().ToString();
-                ida = int.Parse(a);
+                ida = int.Parse(command.ExecuteScalar().ToString());
             }
             string query3 = "insert into reservation(rid,name,cli,date,guest,child,chairqty,citizen,wheelchairqty,smoking,type,description,branchid,reservetime,approved,finished,agent) " +
                                 "values(@rid,@name,@cli,"+
@@ -432,8 +430,7 @@ public partial class reservation : System.Web.UI.Page
                         build.Append(".");
                         build.AppendLine();
 
-                        string sPhysicalPath, strCurrentDate, sPath;
-                        sPhysicalPath = Request.PhysicalApplicationPath;
+                        string strCurrentDate, sPath;
                         strCurrentDate = DateTime.Now.ToString("yyyy-MM-dd");
                         Directory.CreateDirectory(@"C:\HOSTED\printinfo\" + printip + @"\" + strCurrentDate + @"\reservations");
                         sPath = @"C:\HOSTED\printinfo\" + printip + @"\" + strCurrentDate + @"\reservations\"+printer+"-"+reserveno.Text+".txt";
