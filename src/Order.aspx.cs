@@ -30,7 +30,7 @@ public partial class Order : System.Web.UI.Page
         ordbtn.Visible = false;
     }
 
-    //updated-- displays shop name
+    //displays shop name
     private void  order_for (String a)
     {
         agentname.Text = HttpContext.Current.User.Identity.Name;
@@ -47,7 +47,7 @@ public partial class Order : System.Web.UI.Page
         }
     }
 
-    //updated-- displays delivery details
+    //displays delivery details
     protected void delivery_det()
     {
         string bid = Session["branchid"].ToString();
@@ -78,7 +78,7 @@ public partial class Order : System.Web.UI.Page
         }
     }
 
-    //updated-- gets the category variables
+    //gets the category variables
     protected void get_cat()
     {
         string bid = Session["branchid"].ToString();
@@ -101,7 +101,7 @@ public partial class Order : System.Web.UI.Page
         }
     }
 
-    //updated-- gets the information about the orders pending
+    //gets the information about the orders pending
     protected void get_orders()
     {
         string bid = Session["branchid"].ToString();
@@ -128,7 +128,7 @@ public partial class Order : System.Web.UI.Page
         }
     }
 
-    //updated-- check to ensure that the customer is logged in | if not customer is directed to login page
+    //check to ensure that the customer is logged in | if not customer is directed to login page
     protected void check_data()
     {
         try
@@ -162,7 +162,7 @@ public partial class Order : System.Web.UI.Page
 
     }
 
-    //updated-- ddl subcategory
+    //ddl subcategory
     protected void cat_SelectedIndexChanged(object sender, EventArgs e)
     {
 
@@ -238,7 +238,7 @@ public partial class Order : System.Web.UI.Page
         }
     }
 
-    //updated-- subcategory ddl
+    //subcategory ddl
     protected void Subcat_SelectedIndexChanged(object sender, EventArgs e)
     {
         Item.Items.Clear();   //clears the item and unitsize boxes whenever there is a change in subcategory selected
@@ -259,7 +259,7 @@ public partial class Order : System.Web.UI.Page
         }
     }
 
-    //updated-- deals ddl
+    //deals ddl
     protected void Deals_SelectedIndexChanged(object sender, EventArgs e)
     {
         string cs = "select optionA from deal_opt where optid in (select optid from deal_concat where did = @did)";
@@ -302,7 +302,7 @@ public partial class Order : System.Web.UI.Page
         }
     }
 
-    //updated-- item ddl
+    //item ddl
     protected void Item_SelectedIndexChanged(object sender, EventArgs e)
     {
         unitsize.Items.Clear();
@@ -322,7 +322,7 @@ public partial class Order : System.Web.UI.Page
         }
     }
 
-    //updated-- when unit is selected, the price of the selected unit is displayed in the TextBox9 for the order
+    //when unit is selected, the price of the selected unit is displayed in the TextBox9 for the order
     protected void Unit_SelectedIndexChanged(object sender, EventArgs e)
     {
         string query = "select price from Unit where unitid=@unitid";
@@ -338,7 +338,7 @@ public partial class Order : System.Web.UI.Page
         }
     }
 
-    //updated-- works when the order is submitted
+    //works when the order is submitted
     protected void submit_Click(object sender, EventArgs e)
     {
       if (int.Parse(grandtot.Text) < int.Parse(dmin.Text))
@@ -457,7 +457,7 @@ public partial class Order : System.Web.UI.Page
         }
     }
 
-  //updated-- queues the written order file for the branch printer in the PrintServer table
+  //queues the written order file for the branch printer in the PrintServer table
     protected void print(string ip,string name)
     {
         string CS = System.Web.Configuration.WebConfigurationManager.ConnectionStrings["myConnectionString"].ConnectionString;
@@ -482,7 +482,7 @@ public partial class Order : System.Web.UI.Page
 
     }
 
-      //updated-- works when add button is hit
+      //works when add button is hit
       private void AddNewRowToGrid()
     {
         string qtyV = qty.Text;
@@ -552,7 +552,7 @@ public partial class Order : System.Web.UI.Page
         grtotal2();
     }
 
-    //updated-- set the value of the controls in the gridview after the gridview has been rebound
+    //set the value of the controls in the gridview after the gridview has been rebound
     private void SetPreviousData()
     {
         int rowIndex = 0;
@@ -589,7 +589,7 @@ public partial class Order : System.Web.UI.Page
         }
     }
 
-    //updated-- Initializes the gridview with 1 row
+    //Initializes the gridview with 1 row
     private void SetInitialRow()
     {
         DataTable dt = new DataTable();
@@ -618,7 +618,7 @@ public partial class Order : System.Web.UI.Page
         Gridview1.DataBind();
     }
 
-    //updated-- deletes a row in the gridview.
+    //deletes a row in the gridview.
     protected void RowDeleting(object sender, GridViewDeleteEventArgs e)
     {
         if (ViewState["CurrentTable"] != null)
@@ -667,7 +667,7 @@ public partial class Order : System.Web.UI.Page
         }
     }
 
-    //updated-- shows the "grand total" of the order displayed before the amount of the delivery charges are added
+    //shows the "grand total" of the order displayed before the amount of the delivery charges are added
     protected void grtotal2()
     {
 
@@ -705,7 +705,7 @@ public partial class Order : System.Web.UI.Page
             grandtot.Text = finalp.ToString();
     }
 
-    //outdated-- has been replaced by grtotal2 function
+    //replaced by grtotal2 function
     protected void grandtotal()
     {
         int cost = int.Parse(TextBox9.Text);
@@ -723,7 +723,7 @@ public partial class Order : System.Web.UI.Page
         grandtot.Text = tt.ToString();
     }
 
-    //orignally: exit ordering
+    //exit ordering
     protected void end_Click(object sender, EventArgs e)
     {
 
@@ -756,7 +756,7 @@ public partial class Order : System.Web.UI.Page
         Server.Transfer("home.aspx");
     }
 
-    //updated-- used to link the orders that were pending displayed in the dropdown to the instruction in the order
+    //used to link the orders that were pending displayed in the dropdown to the instruction in the order
     protected void link_Click(object sender, EventArgs e)
     {
         try
@@ -829,7 +829,7 @@ public partial class Order : System.Web.UI.Page
             String ptoken = (ds2.Tables["Customer"].Rows[0]["address"]).ToString();
             String city = (ds2.Tables["Customer"].Rows[0]["city_name"]).ToString();
 
-            // sortsql connection ends
+            // sql connection ends
 
             // receipt content generation start 
 
