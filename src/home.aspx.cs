@@ -31,9 +31,9 @@ public partial class home : System.Web.UI.Page
             {
 
                 dbConnection.Open();
-                SqlDataAdapter dataadaptordeliver = new SqlDataAdapter(sql1, dbConnection);
+                SqlDataAdapter dbAdapter = new SqlDataAdapter(sql1, dbConnection);
                 DataTable dataset = new DataTable();
-                dataadaptordeliver.Fill(dataset);
+                dbAdapter.Fill(dataset);
                 location.DataSource = dataset;
                 location.DataTextField = "shopname";
                 location.DataValueField = "shopno";
@@ -82,9 +82,9 @@ public partial class home : System.Web.UI.Page
             try
             {
                 string sql = "select cli,did from call_log where ext = @ext and notify='0' and endcall='0'";
-                SqlCommand getscam = new SqlCommand(sql, conn);
-                getscam.Parameters.AddWithValue("@ext", extentionuser);
-                SqlDataAdapter da = new SqlDataAdapter(getscam);
+                SqlCommand getcall = new SqlCommand(sql, conn);
+                getcall.Parameters.AddWithValue("@ext", extentionuser);
+                SqlDataAdapter da = new SqlDataAdapter(getcall);
                 DataSet ds = new DataSet();
                 da.Fill(ds, "call_log");
                 cli = ds.Tables["call_log"].Rows[0]["cli"].ToString();
