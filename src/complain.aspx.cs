@@ -86,11 +86,11 @@ public partial class complain : System.Web.UI.Page
         string dataConnetions = WebConfigurationManager.ConnectionStrings["myConnectionString"].ConnectionString;
         using (SqlConnection dbConnection = new SqlConnection(dataConnetions))
         {
-            SqlCommand dbdeliver = new SqlCommand(sql, dbConnection);
-            dbdeliver.Parameters.AddWithValue("@shopno", data2 ?? "");
-            SqlDataAdapter dataadaptordeliver = new SqlDataAdapter(dbdeliver);
+            SqlCommand dbCommand = new SqlCommand(sql, dbConnection);
+            dbCommand.Parameters.AddWithValue("@shopno", data2 ?? "");
+            SqlDataAdapter dbAdapter = new SqlDataAdapter(dbCommand);
             DataSet dataset = new DataSet();
-            dataadaptordeliver.Fill(dataset, "Shop");
+            dbAdapter.Fill(dataset, "Shop");
             order_org.InnerText = dataset.Tables["Shop"].Rows[0]["shopname"].ToString();
 
 
@@ -108,11 +108,11 @@ public partial class complain : System.Web.UI.Page
         string dataConnetions = WebConfigurationManager.ConnectionStrings["myConnectionString"].ConnectionString;
         using (SqlConnection dbConnection = new SqlConnection(dataConnetions))
         {
-            SqlCommand dbdeliver = new SqlCommand(sql, dbConnection);
-            dbdeliver.Parameters.AddWithValue("@cid", id ?? "");
-            SqlDataAdapter dataadaptordeliver = new SqlDataAdapter(dbdeliver);
+            SqlCommand dbCommand = new SqlCommand(sql, dbConnection);
+            dbCommand.Parameters.AddWithValue("@cid", id ?? "");
+            SqlDataAdapter dbAdapter = new SqlDataAdapter(dbCommand);
             DataSet dataset = new DataSet();
-            dataadaptordeliver.Fill(dataset, "Customer");
+            dbAdapter.Fill(dataset, "Customer");
             name.Value = dataset.Tables["Customer"].Rows[0]["name"].ToString();
             phone.Value = dataset.Tables["Customer"].Rows[0]["phone"].ToString();
         }
@@ -233,16 +233,16 @@ public partial class complain : System.Web.UI.Page
             {
                 conn.Open();
                 SqlTransaction tran = conn.BeginTransaction();
-                int val;
+                int lastcid;
                 using (SqlCommand check1 = new SqlCommand(sql, conn, tran))
                 {
                     check1.Parameters.AddWithValue("@branchid", branchid);
-                    val = int.Parse(check1.ExecuteScalar().ToString());
+                    lastcid = int.Parse(check1.ExecuteScalar().ToString());
                 }
                 string sql2 = "insert into complaints(cid,name,phone,type,priority,description,oid,initiate,process,resolved,closed,branchid,inittime,agent) values(@cid,@name,@phone,@type,@priority,@description,@oid,'1','0','0','0',@branchid,CURRENT_TIMESTAMP,@agent) ";
                 using (SqlCommand myCommand = new SqlCommand(sql2, conn, tran))
                 {
-                    myCommand.Parameters.AddWithValue("@cid", (val + 1).ToString());
+                    myCommand.Parameters.AddWithValue("@cid", (lastcid + 1).ToString());
                     myCommand.Parameters.AddWithValue("@name", name.Value);
                     myCommand.Parameters.AddWithValue("@phone", phone.Value);
                     myCommand.Parameters.AddWithValue("@type", type.Value);
@@ -258,13 +258,13 @@ public partial class complain : System.Web.UI.Page
                 string sql3 = "update tbl_branch set last_cid = @cid,updated2=CURRENT_TIMESTAMP where branch_id =@branchid ";
                 using (SqlCommand myCommand1 = new SqlCommand(sql3, conn, tran))
                 {
-                    myCommand1.Parameters.AddWithValue("@cid", (val + 1).ToString());
+                    myCommand1.Parameters.AddWithValue("@cid", (lastcid + 1).ToString());
                     myCommand1.Parameters.AddWithValue("@branchid", branchid);
                     myCommand1.ExecuteNonQuery();
                 }
                 tran.Commit();
                 conn.Close();
-                complainid.Text = (val + 1).ToString();
+                complainid.Text = (lastcid + 1).ToString();
                 send.Visible = false;
                 cmpbtn.Visible = true;
             }
