@@ -298,8 +298,8 @@ public partial class Customer : System.Web.UI.Page
         string address1 = address.Value;
         string note = description.Value;
         string area=DropDownList2.SelectedItem.Value;
-        string branch = DropDownList3.SelectedItem.Value;
-        string branch2 = DropDownList4.SelectedItem.Value;
+        string brancharea = DropDownList3.SelectedItem.Value;
+        string branch = DropDownList4.SelectedItem.Value;
         data2 = Session["location"].ToString();
         //insert into Customer into db
 
@@ -316,8 +316,8 @@ public partial class Customer : System.Web.UI.Page
         cmd.Parameters.AddWithValue("@description", note);
         cmd.Parameters.AddWithValue("@address", address1);
         cmd.Parameters.AddWithValue("@area", area);
-        cmd.Parameters.AddWithValue("@brancharea", branch);
-        cmd.Parameters.AddWithValue("@branch", branch2);
+        cmd.Parameters.AddWithValue("@brancharea", brancharea);
+        cmd.Parameters.AddWithValue("@branch", branch);
         cmd.Parameters.AddWithValue("@ref", data2);
         try
         {
