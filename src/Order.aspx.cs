@@ -179,9 +179,9 @@ public partial class Order : System.Web.UI.Page
             sqlcon.Open();
             SqlCommand sqlcmd = new SqlCommand(qry, sqlcon);
             sqlcmd.Parameters.AddWithValue("@catid", cat.SelectedItem.Value);
-            String i = sqlcmd.ExecuteScalar().ToString();
+            String dealcount = sqlcmd.ExecuteScalar().ToString();
 
-            if (i == "0")
+            if (dealcount == "0")
             {
                 Subcat.Visible = true;
                 Item.Visible = true;
@@ -729,7 +729,7 @@ public partial class Order : System.Web.UI.Page
 
         string cli = Session["contact"].ToString();
         data2 = Session["location"].ToString();
-        string ext = HttpContext.Current.User.Identity.Name;
+        string curruser = HttpContext.Current.User.Identity.Name;
         String extno;
         string query = "select Email from Users where username = @username";
 
@@ -741,7 +741,7 @@ public partial class Order : System.Web.UI.Page
             sqlcon.Open();
             using (SqlCommand sqlcmd = new SqlCommand(query, sqlcon))
             {
-                sqlcmd.Parameters.AddWithValue("@username", ext);
+                sqlcmd.Parameters.AddWithValue("@username", curruser);
                 extno= Convert.ToString(sqlcmd.ExecuteScalar());
             }
             using (SqlCommand ncmd = new SqlCommand(noti_q, sqlcon))
@@ -816,7 +816,7 @@ public partial class Order : System.Web.UI.Page
             adp3.Fill(ds3, "tbl_branch");
             String Branch_name = (ds3.Tables["tbl_branch"].Rows[0]["branch_name"]).ToString();
             String Ip = (ds3.Tables["tbl_branch"].Rows[0]["printip"]).ToString();
-            String bname = (ds3.Tables["tbl_branch"].Rows[0]["printname"]).ToString();
+            String printname = (ds3.Tables["tbl_branch"].Rows[0]["printname"]).ToString();
             SqlCommand sqlcom2 = new SqlCommand(cust_q, sqlcon);
             sqlcom2.Parameters.AddWithValue("@oid", orderno.Text);
             sqlcom2.Parameters.AddWithValue("@bid", bid);
@@ -824,9 +824,9 @@ public partial class Order : System.Web.UI.Page
             SqlDataAdapter adp2 = new SqlDataAdapter(sqlcom2);
             DataSet ds2 = new DataSet();
             adp2.Fill(ds2, "Customer");
-            String pname = (ds2.Tables["Customer"].Rows[0]["name"]).ToString();
-            String purl = (ds2.Tables["Customer"].Rows[0]["phone"]).ToString();
-            String ptoken = (ds2.Tables["Customer"].Rows[0]["address"]).ToString();
+            String customername = (ds2.Tables["Customer"].Rows[0]["name"]).ToString();
+            String customerphone = (ds2.Tables["Customer"].Rows[0]["phone"]).ToString();
+            String customeraddress = (ds2.Tables["Customer"].Rows[0]["address"]).ToString();
             String city = (ds2.Tables["Customer"].Rows[0]["city_name"]).ToString();
 
             // sql connection ends
@@ -858,14 +858,14 @@ public partial class Order : System.Web.UI.Page
             print.AppendLine();
             print.Append(" - - - - - - - - - - - - - - - - - - - - - ");
             print.AppendLine();
-            print.Append(" Customer  :" + pname);
+            print.Append(" Customer  :" + customername);
             print.AppendLine();
-            print.Append(" Phone(s)  : " + purl);
+            print.Append(" Phone(s)  : " + customerphone);
             print.AppendLine();
             print.Append(" Address   :");
 
             //start of address format
-            string[] tokens = ptoken.Split(' ');
+            string[] tokens = customeraddress.Split(' ');
             String newtoken = "";
             foreach (string token in tokens)
             {
@@ -901,15 +901,15 @@ public partial class Order : System.Web.UI.Page
                         string colval = dr[dc].ToString();
                         string[] tokens2 = colval.Split(' ');
                         String newtoken2 = "";
-                        foreach (string toki in tokens2)
+                        foreach (string token2 in tokens2)
                         {
-                            if ((newtoken2 + toki).Length > 10)
+                            if ((newtoken2 + token2).Length > 10)
                             {
                                 print.AppendLine(newtoken2);
                                 newtoken2 = "";
 
                             }
-                            newtoken2 += string.Format("{0} ", toki);
+                            newtoken2 += string.Format("{0} ", token2);
                         }
 
                         if (newtoken2.Length > 0)
@@ -949,17 +949,17 @@ public partial class Order : System.Web.UI.Page
 
             //start of notes format
             String notes = recep.Value;   // the notes need the right formatting
-            string[] toke = notes.Split(' ');
+            string[] tokens3 = notes.Split(' ');
             String notes2 = "";
-            foreach (string tok_ in toke)
+            foreach (string token3 in tokens3)
             {
-                if ((notes2 + tok_).Length > 25)
+                if ((notes2 + token3).Length > 25)
                 {
                     print.AppendLine(notes2);
                     notes2 = "";
 
                 }
-                notes2 += string.Format("{0} ", tok_);
+                notes2 += string.Format("{0} ", token3);
             }
 
             if (notes2.Length > 0)
@@ -997,7 +997,7 @@ public partial class Order : System.Web.UI.Page
             Directory.CreateDirectory("C:\\HOSTED\\printinfo\\" + Ip + "\\" + date1 + "\\orders");
 
             // writes a file in the Printinfo\ "IP address of branch"\"todays date"\orders\ "printname of branch- order number".txt
-            string strPath = "C:\\HOSTED\\printinfo\\" + Ip + "\\" + date1 + "\\orders\\" + bname + "-" + orderno.Text + ".txt";
+            string strPath = "C:\\HOSTED\\printinfo\\" + Ip + "\\" + date1 + "\\orders\\" + printname + "-" + orderno.Text + ".txt";
             using (StreamWriter outputFile = new StreamWriter(strPath))
             {
                 outputFile.Write(print.ToString());
@@ -1005,7 +1005,7 @@ public partial class Order : System.Web.UI.Page
 
             sqlcon.Close();
 
-            this.print(Ip,bname);
+            this.print(Ip,printname);
 
         }
     }
