@@ -124,7 +124,7 @@ public partial class reservation : System.Web.UI.Page
     }
     protected void send_Click(object sender, EventArgs e)
     {
-        int ida;
+        int lastrid;
 
         string now = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
         Session["now"] = now;
@@ -140,14 +140,14 @@ public partial class reservation : System.Web.UI.Page
             using (SqlCommand command = new SqlCommand(query, connection, tran))
             {
                 command.Parameters.AddWithValue("@branchid", branchid);
-                ida = int.Parse(command.ExecuteScalar().ToString());
+                lastrid = int.Parse(command.ExecuteScalar().ToString());
             }
             string query3 = "insert into reservation(rid,name,cli,date,guest,child,chairqty,citizen,wheelchairqty,smoking,type,description,branchid,reservetime,approved,finished,agent) " +
                                 "values(@rid,@name,@cli,"+
                                 "CONVERT(DATETIME, @dor, 0),@guest,@child,@chairqty,@citizen,@wheelchairqty,@smoking,@type,@description,@branchid,@reservetime,'0','0',@agent) ";
             using (SqlCommand command = new SqlCommand(query3, connection, tran))
             {
-                command.Parameters.AddWithValue("@rid", (ida + 1).ToString());
+                command.Parameters.AddWithValue("@rid", (lastrid + 1).ToString());
                 command.Parameters.AddWithValue("@name", name.Value ?? "");
                 command.Parameters.AddWithValue("@cli", phone.Value ?? "");
                 command.Parameters.AddWithValue("@dor", dor);
@@ -168,14 +168,14 @@ public partial class reservation : System.Web.UI.Page
             string query2 = "update tbl_branch set last_rid = @rid,updated3=CURRENT_TIMESTAMP where branch_id =@branchid ";
             using (SqlCommand command = new SqlCommand(query2, connection, tran))
             {
-                command.Parameters.AddWithValue("@rid", (ida + 1).ToString());
+                command.Parameters.AddWithValue("@rid", (lastrid + 1).ToString());
                 command.Parameters.AddWithValue("@branchid", branchid);
                 command.ExecuteNonQuery();
             }
             // Finish
             tran.Commit();
             connection.Close();
-            reserveno.Text = (ida + 1).ToString();
+            reserveno.Text = (lastrid + 1).ToString();
             send.Visible = false;
             reserveinfo.Visible = true;
             if (check_printer() == true)
@@ -189,7 +189,7 @@ public partial class reservation : System.Web.UI.Page
     protected void back_Click(object sender, EventArgs e)
     {
         // for releasing call in call log
-        string callid = Session["contact"].ToString();
+        string cli = Session["contact"].ToString();
         data2 = Session["location"].ToString();
         string curuser = HttpContext.Current.User.Identity.Name;
         string connectionString = System.Web.Configuration.WebConfigurationManager.ConnectionStrings["myConnectionString"].ConnectionString;
@@ -197,18 +197,18 @@ public partial class reservation : System.Web.UI.Page
         {
             string query4 = "select Email from Users where username = @username";
             connection.Open();
-            string agent;
+            string extno;
             using (SqlCommand command = new SqlCommand(query4, connection))
             {
                 command.Parameters.AddWithValue("@username", curuser ?? "");
-                agent = Convert.ToString(command.ExecuteScalar());
+                extno = Convert.ToString(command.ExecuteScalar());
             }
 
             string query5 = "update call_log set endcall='1', time2=CURRENT_TIMESTAMP where notify='1' and endcall='0' and ext=@ext and cli = @cli and did = @did";
             using (SqlCommand command = new SqlCommand(query5, connection))
             {
-                command.Parameters.AddWithValue("@ext", agent);
-                command.Parameters.AddWithValue("@cli", callid);
+                command.Parameters.AddWithValue("@ext", extno);
+                command.Parameters.AddWithValue("@cli", cli);
                 command.Parameters.AddWithValue("@did", data2);
                 command.ExecuteNonQuery();
             }
