@@ -89,8 +89,7 @@ public partial class home : System.Web.UI.Page
                 da.Fill(ds, "call_log");
                 cli = ds.Tables["call_log"].Rows[0]["cli"].ToString();
                 did = ds.Tables["call_log"].Rows[0]["did"].ToString();
-                string sql1q = "";
-                sql1q = "update call_log set notify='1' where notify='0' and endcall='0' and ext=@ext and cli = @cli and did = @did";
+                string sql1q = "update call_log set notify='1' where notify='0' and endcall='0' and ext=@ext and cli = @cli and did = @did";
                 using (SqlCommand myCommand = new SqlCommand(sql1q, conn))
                 {
                     myCommand.Parameters.AddWithValue("@ext", extentionuser);
